@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PostGame : MonoBehaviour {
 	public enum ePostGameState {
+		PGSNull,
 		PGSBoyDead,
 		PGSNoLove,
 		PGSLove,

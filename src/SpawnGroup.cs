@@ -23,6 +23,7 @@ public class SpawnGroup : MonoBehaviour {
 
 	
 	void Start() {
+		UpdateChances();
 		// The count is read once, at Start.
 		for (int i = 0; i < (int)m_numToSpawn; i++) {
 			// GetSpawnItem returns null when no item matches, for example when m_items is empty.
