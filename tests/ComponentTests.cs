@@ -7,16 +7,6 @@ using Xunit;
 /// </summary>
 public class ComponentTests
 {
-	static exSpriteAnimClip Clip( string name, float length, bool loop, params exSpriteAnimClip.EventInfo[] events )
-	{
-		return new exSpriteAnimClip { name = name, length = length, loop = loop, eventInfos = new List<exSpriteAnimClip.EventInfo>( events ) };
-	}
-
-	static exSpriteAnimClip.EventInfo Event( float time, string methodName, object param )
-	{
-		return new exSpriteAnimClip.EventInfo { time = time, methodName = methodName, param = param };
-	}
-
 	static GameObject EffectObject( string name, float rotation, params exSpriteAnimClip[] clips )
 	{
 		GameObject go = Play.Make( name, 0, 0, typeof( Effect ), typeof( exSprite ), typeof( exSpriteAnimation ) );
@@ -51,13 +41,6 @@ public class ComponentTests
 		return sounds;
 	}
 
-	static AudioCue Cue( string name )
-	{
-		GameObject cue = Runner.NewPrefab( name );
-		cue.AddComponent<AudioSource>().clip = new AudioClip( name.ToLower(), 1 );
-		return cue.AddComponent<AudioCue>();
-	}
-
 	[Fact]
 	public void TheCameraEasesToItsTargetSnapsTellsWhatIsOnScreenAndShakes()
 	{
@@ -88,7 +71,7 @@ public class ComponentTests
 		camera.Shake( 1, CameraMain.eShake.Hard );
 		camera.Shake( 1, CameraMain.eShake.Soft );
 		Assert.Equal( 2.0f, LargestShake( camera.transform, new Vector2( -40, 20 ), 0.3f ), 3 );
-		EffectObject( "Quake", 0, Clip( "Quake", 0.5f, false, Event( 0, "AnimShake4", 1.0f ) ) );
+		EffectObject( "Quake", 0, Levels.Clip( "Quake", 0.5f, false, Levels.Event( 0, "AnimShake4", 1.0f ) ) );
 		Assert.Equal( 5.0f, LargestShake( camera.transform, new Vector2( -40, 20 ), 0.5f ), 3 );
 		Play.Seconds( 1 );
 		Assert.Equal( -40, camera.transform.position.x, 3 );
@@ -98,7 +81,7 @@ public class ComponentTests
 	public void AnEffectOrientsPlaysSpawnsAndDestroysItself()
 	{
 		Play.Empty();
-		exSpriteAnimClip[] clips = { Clip( "Default", 1, true ), Clip( "Front", 1, true ), Clip( "Back", 1, true ), Clip( "Left", 1, true ) };
+		exSpriteAnimClip[] clips = { Levels.Clip( "Default", 1, true ), Levels.Clip( "Front", 1, true ), Levels.Clip( "Back", 1, true ), Levels.Clip( "Left", 1, true ) };
 		string[] fields = { "m_animationDefault", "m_animationFront", "m_animationBack", "m_animationLeft" };
 		GameObject up = EffectObject( "Up", 90 );
 		GameObject reversed = EffectObject( "Reversed", 180 );
@@ -112,17 +95,17 @@ public class ComponentTests
 
 		GameObject spark = Runner.NewPrefab( "Spark" );
 		GameObject smoke = Runner.NewPrefab( "Smoke" );
-		GameObject puff = EffectObject( "Puff", 0, Clip( "Puff", 0.5f, false ) );
+		GameObject puff = EffectObject( "Puff", 0, Levels.Clip( "Puff", 0.5f, false ) );
 		puff.transform.position = new Vector3( 30, 40, 0 );
 		Runner.SetField( puff.GetComponent<Effect>(), "m_alsoSpawn", spark );
 		Runner.SetField( puff.GetComponent<Effect>(), "m_spawnOnDestroy", smoke );
 
-		GameObject timed = EffectObject( "Timed", 0, Clip( "Glow", 0.2f, true ), Clip( "Shine", 0.2f, true ) );
+		GameObject timed = EffectObject( "Timed", 0, Levels.Clip( "Glow", 0.2f, true ), Levels.Clip( "Shine", 0.2f, true ) );
 		Runner.SetField( timed.GetComponent<Effect>(), "m_destroyOnAnimEnd", false );
 		Runner.SetField( timed.GetComponent<Effect>(), "m_destroyAfterTime", new MinMaxRange( 1.0f ) );
 		timed.AddComponent<Animation>();
 		var wobble = new AnimationClip { name = "Wobble" };
-		timed.GetComponent<exSpriteAnimation>().animations[0].eventInfos.Add( Event( 0.1f, "AnimPlayAnim", wobble ) );
+		timed.GetComponent<exSpriteAnimation>().animations[0].eventInfos.Add( Levels.Event( 0.1f, "AnimPlayAnim", wobble ) );
 
 		Runner.Frame( Play.FRAME );
 		Assert.True( up.GetComponent<exSpriteAnimation>().IsPlaying( "Back" ) );
@@ -264,30 +247,30 @@ public class ComponentTests
 	public void CuesPlayOnSpawnAndOnAnimationEventsAndMusicReplacesMusic()
 	{
 		Play.Empty();
-		AudioCue bang = Cue( "Bang" ), ding = Cue( "Ding" ), pop = Cue( "Pop" ), ping = Cue( "Ping" );
+		AudioCue bang = Levels.Cue( "Bang", 1 ), ding = Levels.Cue( "Ding", 1 ), pop = Levels.Cue( "Pop", 1 ), ping = Levels.Cue( "Ping", 1 );
 		GameObject speaker = Play.Make( "Speaker", 30, 40, typeof( AudioCueSource ), typeof( exSpriteAnimation ) );
 		AudioCueSource source = speaker.GetComponent<AudioCueSource>();
 		source.m_playOnSpawn = bang;
 		source.m_cues = new List<AudioCue> { ding, pop };
 		exSpriteAnimation anim = speaker.GetComponent<exSpriteAnimation>();
-		anim.AddAnimation( Clip( "Talk", 4, false, Event( 0.5f, "AnimSound", "Ding" ), Event( 1.5f, "AnimSound", 1 ), Event( 2.5f, "AnimSound", 5 ), Event( 3.5f, "AnimSound", ping.gameObject ) ) );
+		anim.AddAnimation( Levels.Clip( "Talk", 4, false, Levels.Event( 0.5f, "AnimSound", "Ding" ), Levels.Event( 1.5f, "AnimSound", 1 ), Levels.Event( 2.5f, "AnimSound", 5 ), Levels.Event( 3.5f, "AnimSound", ping.gameObject ) ) );
 		anim.Play( "Talk" );
 
 		Runner.Frame( Play.FRAME );
-		Assert.Equal( new List<string> { "bang at (30.0, 40.0)" }, Sounds() );
+		Assert.Equal( new List<string> { "Bang at (30.0, 40.0)" }, Sounds() );
 		Play.Seconds( 1 );
-		Assert.Equal( new List<string> { "ding at (30.0, 40.0)" }, Sounds() );
+		Assert.Equal( new List<string> { "Ding at (30.0, 40.0)" }, Sounds() );
 		Play.Seconds( 1 );
-		Assert.Equal( new List<string> { "pop at (30.0, 40.0)" }, Sounds() );
+		Assert.Equal( new List<string> { "Pop at (30.0, 40.0)" }, Sounds() );
 		Play.Seconds( 1 );
 		Assert.Empty( Sounds() );
 		Play.Seconds( 1 );
-		Assert.Equal( new List<string> { "ping at (0.0, 0.0)" }, Sounds() );
+		Assert.Equal( new List<string> { "Ping at (0.0, 0.0)" }, Sounds() );
 
 		SystemAudio.PlayMusic( ding );
 		SystemAudio.PlayMusic( pop );
 		Play.Seconds( 2 );
-		Assert.Equal( new List<string> { "pop loop" }, Sounds() );
+		Assert.Equal( new List<string> { "Pop loop" }, Sounds() );
 	}
 
 	[Fact]

@@ -95,11 +95,6 @@ public class RulesTests
 		Assert.True( tokens.Empty() );
 	}
 
-	static exSpriteAnimClip Clip( string name, float length, bool loop )
-	{
-		return new exSpriteAnimClip { name = name, length = length, loop = loop };
-	}
-
 	[Fact]
 	public void TheStateMachineChangesStateOnTimeAndOnFinishQueuesStatesTellsListenersAndActs()
 	{
@@ -108,12 +103,12 @@ public class RulesTests
 		flag.SetActive( false );
 		GameObject dust = Play.Make( "Dust", 0, 0, typeof( exSpriteAnimation ) );
 		dust.SetActive( false );
-		var jump = new AnimState { m_name = "Jump", m_animation = Clip( "JumpClip", 0.5f, false ), m_transitionOnFinish = true, m_nextState = "Land" };
-		jump.m_actions.Add( new AnimStateAction { m_object = flag, m_enableObject = true, m_animatedObject = dust.GetComponent<exSpriteAnimation>(), m_playAnimation = Clip( "DustClip", 5, false ) } );
+		var jump = new AnimState { m_name = "Jump", m_animation = Levels.Clip( "JumpClip", 0.5f, false ), m_transitionOnFinish = true, m_nextState = "Land" };
+		jump.m_actions.Add( new AnimStateAction { m_object = flag, m_enableObject = true, m_animatedObject = dust.GetComponent<exSpriteAnimation>(), m_playAnimation = Levels.Clip( "DustClip", 5, false ) } );
 		var states = new List<AnimState> {
-			new AnimState { m_name = "Wait", m_animation = Clip( "WaitClip", 0.3f, true ), m_transitionOnTime = new MinMaxRange( 1 ), m_nextState = "Jump" },
+			new AnimState { m_name = "Wait", m_animation = Levels.Clip( "WaitClip", 0.3f, true ), m_transitionOnTime = new MinMaxRange( 1 ), m_nextState = "Jump" },
 			jump,
-			new AnimState { m_name = "Land", m_animation = Clip( "LandClip", 0.3f, true ) },
+			new AnimState { m_name = "Land", m_animation = Levels.Clip( "LandClip", 0.3f, true ) },
 			new AnimState { m_name = "Hide" },
 		};
 		GameObject actor = Play.Make( "Actor", 0, 0, typeof( exSpriteAnimation ), typeof( AnimStateMachine ) );

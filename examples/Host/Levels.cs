@@ -197,17 +197,17 @@ public static class Levels
 		return new AnimState { m_name = name, m_animation = clip, m_transitionOnFinish = !clip.loop, m_nextState = clip.loop ? string.Empty : "Idle" };
 	}
 
-	static exSpriteAnimClip Clip( string name, float length, bool loop, params exSpriteAnimClip.EventInfo[] events )
+	public static exSpriteAnimClip Clip( string name, float length, bool loop, params exSpriteAnimClip.EventInfo[] events )
 	{
 		return new exSpriteAnimClip { name = name, length = length, loop = loop, eventInfos = new List<exSpriteAnimClip.EventInfo>( events ) };
 	}
 
-	static exSpriteAnimClip.EventInfo Event( float time, string methodName, object param )
+	public static exSpriteAnimClip.EventInfo Event( float time, string methodName, object param )
 	{
 		return new exSpriteAnimClip.EventInfo { time = time, methodName = methodName, param = param };
 	}
 
-	static AudioCue Cue( string name, float length )
+	public static AudioCue Cue( string name, float length )
 	{
 		GameObject cue = Runner.NewPrefab( name );
 		cue.AddComponent<AudioSource>().clip = new AudioClip( name, length );
