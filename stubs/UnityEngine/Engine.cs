@@ -189,10 +189,12 @@ namespace UnityEngine
 			var survivors = new List<GameObject>();
 			foreach ( GameObject go in GameObject.s_all.ToArray() )
 			{
-				if ( go.transform.parent == null && !go.m_keep )
-					go.DestroyNow();
-				else if ( go.transform.parent == null )
+				if ( go.transform.parent != null )
+					continue;
+				if ( go.m_keep )
 					survivors.Add( go );
+				else
+					go.DestroyNow();
 			}
 			Application.loadedLevel = level;
 			s_levels[level].Value();

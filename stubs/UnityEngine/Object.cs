@@ -491,7 +491,7 @@ namespace UnityEngine
 	/// </summary>
 	static class Messages
 	{
-		static Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
 
 		internal static bool Send( GameObject go, string methodName, object value )
 		{
@@ -526,7 +526,7 @@ namespace UnityEngine
 
 		static MethodInfo[] Methods( Type type, string methodName )
 		{
-			string key = type.AssemblyQualifiedName + ":" + methodName;
+			var key = new KeyValuePair<Type, string>( type, methodName );
 			MethodInfo[] found;
 			if ( !s_methods.TryGetValue( key, out found ) )
 			{
