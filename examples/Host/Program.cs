@@ -10,6 +10,7 @@ static class Program
 	{
 		Levels.Register();
 		Runner.LoadFirstLevel();
+		Runner.Frame( Levels.FRAME );
 		string line;
 		while ( (line = Console.ReadLine()) != null )
 		{
