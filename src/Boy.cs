@@ -323,7 +323,7 @@ public class Boy : MonoBehaviour
             {
                 m_countDownTimer -= Time.deltaTime;
                 // revert if the boy somehow becomes okay again
-                if ( (m_health > 0.0f) && (SystemMain.Get.PostGameState == PostGame.ePostGameState.PGSNull) )
+                if ( (m_health > 0.0f) && (SystemMain.Get.PostGameState == PostGame.ePostGameState.PGSBoyDead) )
                 {
                     m_countDownTimer = m_endGameGracePeriod;
                     m_finalCountDown = false;

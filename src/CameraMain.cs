@@ -132,8 +132,8 @@ public class CameraMain : MonoBehaviour
 		if ( m_transitionTimer > 0.0f )
 		{
 			// Determine interpolation amount
-			float ratio = m_curve.Evaluate( 1.0f - Mathf.Clamp01( (m_transitionTimer / m_transitionTime) ) );
 			m_transitionTimer -= Time.smoothDeltaTime;
+			float ratio = m_curve.Evaluate( 1.0f - Mathf.Clamp01( (m_transitionTimer / m_transitionTime) ) );
 
 			// Set target position
 			m_targetSmooth.Set( m_prevTarget.x + ((m_target.x - m_prevTarget.x) * ratio),

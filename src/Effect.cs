@@ -49,7 +49,7 @@ public class Effect : MonoBehaviour
 		m_spriteComponent = GetComponent<exSprite>();
 
 		// Translate position if necessary
-		if ( ((int)m_offsetX != 0) || ((int)m_offsetY != 0) )
+		if ( ((float)m_offsetX != 0.0f) || ((float)m_offsetY != 0.0f) )
 		{
 			transform.Translate( new Vector3( (float)m_offsetX, (float)m_offsetY ) );
 		}
@@ -225,7 +225,7 @@ public class Effect : MonoBehaviour
 					rotZ += 180.0f;
 			}
 		}
-		else if ( ((rotZ > -135.0f) && (rotZ <  -45.0f)) )
+		else if ( ((rotZ > -135.0f) && (rotZ <= -45.0f)) )
 		{
 			if ( m_animationFront != null )
 			{

@@ -9,7 +9,9 @@ public class FontColor : MonoBehaviour
 		set
 		{
 			m_colour = value;
-			m_mat.color = value;
+			// Before Start there is no material yet; Update applies the colour once there is.
+			if ( m_mat != null )
+				m_mat.color = value;
 		}
 	}
 

@@ -66,8 +66,9 @@ public class Health : MonoBehaviour {
 	}
 
 	public bool Damage(DamageInfo damage) {
-		// Any active source blocks all damage, and false tells the caller nothing was applied.
-		if (m_invincibilityList.Count > 0) {
+		// Any active source blocks all damage, and so does being dead already, so OnKilled goes out
+		// once. False tells the caller nothing was applied.
+		if (m_invincibilityList.Count > 0 || IsDead()) {
 			return false;
 		}
 

@@ -29,7 +29,7 @@ public class Mouse : MonoBehaviour {
 
 				Vector2 goal = GetMousePos2d();
 				// Clicks inside the floor band walk straight there.
-				if (goal.y < 59 && goal.y > FLOOR_BOTTOM) {
+				if (goal.y <= FLOOR_TOP && goal.y > FLOOR_BOTTOM) {
 					player.GetComponent<Boy>().WalkTo(GetMousePos2d());
 				} else {
 					// Other clicks become a point on the line from the boy toward the click, cut

@@ -49,7 +49,7 @@ public class ParticleMotion : MonoBehaviour {
 				bool bRandomise = false;
 
 				//are we abit away from where we last dropped?
-				float min = (int)m_trailDropDistance != 0 ? (int)m_trailDropDistance * (int)m_trailDropDistance : 0;
+				float min = (float)m_trailDropDistance != 0 ? (float)m_trailDropDistance * (float)m_trailDropDistance : 0;
 				// A fast move can drop several particles in one frame, each one spacing further
 				// along the path.
 				while (((Vector2)transform.position - m_lastDropPos).sqrMagnitude > min) {

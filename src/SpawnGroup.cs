@@ -26,8 +26,12 @@ public class SpawnGroup : MonoBehaviour {
 		UpdateChances();
 		// The count is read once, at Start.
 		for (int i = 0; i < (int)m_numToSpawn; i++) {
-			// GetSpawnItem returns null when no item matches, for example when m_items is empty.
+			// GetSpawnItem returns null when no item matches, for example when m_items is empty, and
+			// then nothing is spawned for this pick.
 			SpawnItem item = GetSpawnItem();
+			if (item == null) {
+				continue;
+			}
 			GameObject spawned = (GameObject)Instantiate(item.m_object, transform.position + new Vector3(item.m_offsetX.GetRandom(), item.m_offsetY.GetRandom(), 0), transform.rotation);
 			// The random angle about z is added on top of the group's rotation.
 			spawned.transform.eulerAngles = spawned.transform.eulerAngles +  Vector3.forward * item.m_angle;

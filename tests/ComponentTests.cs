@@ -51,9 +51,8 @@ public class ComponentTests
 		Play.Seconds( 0.5f );
 		Assert.InRange( camera.transform.position.x, 20, 80 );
 		Play.Seconds( 1.5f );
-		// The last eased step is taken one frame before the timer runs out.
 		float rest = camera.transform.position.x;
-		Assert.InRange( rest, 100 * (1 - Play.FRAME) - 0.01f, 100 );
+		Assert.Equal( 100, rest, 2 );
 		camera.SetTargetPosition( new Vector2( 106, 6 ) );
 		Play.Seconds( 1 );
 		Assert.Equal( rest, camera.transform.position.x, 3 );
@@ -139,6 +138,9 @@ public class ComponentTests
 		Runner.SetField( damped.GetComponent<ParticleMotion>(), "m_speedMax", new MinMaxRange( 200 ) );
 		GameObject spaced = Play.Make( "Spaced", 0, -50, typeof( ParticleMotion ) );
 		Runner.SetField( spaced.GetComponent<ParticleMotion>(), "m_trailObject", Runner.NewPrefab( "Dot" ) );
+		GameObject fine = Play.Make( "Fine", 0, -150, typeof( ParticleMotion ) );
+		Runner.SetField( fine.GetComponent<ParticleMotion>(), "m_trailObject", Runner.NewPrefab( "Grain" ) );
+		Runner.SetField( fine.GetComponent<ParticleMotion>(), "m_trailDropDistance", new MinMaxRange( 3.7f ) );
 		GameObject ticking = Play.Make( "Ticking", 0, -100, typeof( ParticleMotion ) );
 		Runner.SetField( ticking.GetComponent<ParticleMotion>(), "m_trailObject", Runner.NewPrefab( "Tick" ) );
 		Runner.SetField( ticking.GetComponent<ParticleMotion>(), "m_trailDropDistance", new MinMaxRange( 0 ) );
@@ -150,15 +152,18 @@ public class ComponentTests
 		Assert.Equal( 0, rising.transform.position.x, 3 );
 		var dots = new List<float>();
 		var ticks = 0;
+		var grains = 0;
 		foreach ( GameObject go in Object.FindObjectsOfType( typeof( GameObject ) ) )
 		{
 			if ( go.name == "Dot(Clone)" )
 				dots.Add( go.transform.position.x );
 			ticks += go.name == "Tick(Clone)" ? 1 : 0;
+			grains += go.name == "Grain(Clone)" ? 1 : 0;
 		}
 		dots.Sort();
 		Assert.Equal( new List<float> { 50, 100, 150 }, dots.ConvertAll( x => (float)System.Math.Round( x, 3 ) ) );
 		Assert.Equal( 2, ticks );
+		Assert.Equal( (int)(170 / 3.7f), grains );
 
 		float speedEarly = damped.transform.position.x;
 		Play.Seconds( 9 );
@@ -181,7 +186,10 @@ public class ComponentTests
 			new SpawnItem { m_object = Runner.NewPrefab( "Never" ), m_chance = 0 },
 			new SpawnItem { m_object = Runner.NewPrefab( "Common" ), m_chance = 70 },
 		};
+		GameObject blank = Play.Make( "Blank", 0, 0, typeof( SpawnGroup ) );
+		blank.GetComponent<SpawnGroup>().m_items = new List<SpawnItem> { spawner.m_items[1] };
 		Runner.Frame( Play.FRAME );
+		Assert.Null( GameObject.Find( "Never(Clone)" ) );
 		var counts = new Dictionary<string, int> { { "Rare(Clone)", 0 }, { "Never(Clone)", 0 }, { "Common(Clone)", 0 } };
 		foreach ( GameObject spawned in Object.FindObjectsOfType( typeof( GameObject ) ) )
 		{
@@ -240,6 +248,7 @@ public class ComponentTests
 		Assert.True( hit( 25 ) );
 		Assert.Equal( 0, health.GetHealthCurrent() );
 		Assert.True( health.IsDead() );
+		Assert.False( hit( 1 ) );
 		Assert.Equal( new List<string> { "OnDamaged 3", "OnDamaged 1", "OnKilled 25" }, owner.GetComponent<DamageLog>().m_heard );
 	}
 
@@ -288,7 +297,7 @@ public class ComponentTests
 		var font = new Font();
 		label.GetComponent<TextMesh>().font = font;
 		var red = new Color( 1, 0, 0, 1 );
-		Runner.SetField( label.GetComponent<FontColor>(), "m_colour", red );
+		label.GetComponent<FontColor>().Colour = red;
 
 		Runner.Frame( Play.FRAME );
 		Assert.Equal( 0, objects[0].transform.position.z, 4 );

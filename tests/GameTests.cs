@@ -217,5 +217,16 @@ public class GameTests
 		Assert.True( Shown( "TextInstructions" ) );
 		Levels.Click( 200, 150 );
 		Assert.Equal( "Game", Application.loadedLevelName );
+
+		// Dead, then back to health before the grace period ends: no ending.
+		Runner.Frame( Play.FRAME );
+		Runner.SetField( Play.Boy, "m_healthChangeOnSleepFloor", -1.0f );
+		Play.Boy.AnimOnSleep();
+		Play.Seconds( 1 );
+		Assert.Equal( 0, Play.Boy.GetHealth() );
+		Runner.SetField( Play.Boy, "m_healthChangeOnSleepFloor", 0.5f );
+		Play.Boy.AnimOnSleep();
+		Play.Seconds( 16 );
+		Assert.Equal( "Game", Application.loadedLevelName );
 	}
 }
