@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 to 13: the game's components run through the engine stand-in's frames.
+/// The game's components run through the engine stand-in's frames.
 /// </summary>
 public class ComponentTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 6: the game through the host's own levels.
+/// The game through the host's own levels.
 /// </summary>
 public class GameTests
 {

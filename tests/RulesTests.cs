@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 14 to 16: collision hand-on, delayed messages, timed tokens and the state machine's rules.
+/// Collision hand-on, delayed messages, timed tokens and the state machine's rules.
 /// </summary>
 public class RulesTests
 {
