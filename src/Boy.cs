@@ -506,9 +506,7 @@ public class Boy : MonoBehaviour
     /// </summary>
     bool UpdateTargetPositionAI()
     {
-        // Hunger here is compared against a literal 0.99 rather than CriticalHunger, so changing
-        // one does not change the other.
-        if ( m_hunger >= 0.99f && m_states.GetStateName() != "Eat" )
+        if ( m_hunger >= CriticalHunger && m_states.GetStateName() != "Eat" )
         {
             ActionPoint food = FindClosestFood();
             if ( food != null )
@@ -549,7 +547,7 @@ public class Boy : MonoBehaviour
             bool bQueued = false;
 
             // do we want to do things?
-            if ( m_hunger >= 0.99f && m_states.GetStateName() != "Eat" )
+            if ( m_hunger >= CriticalHunger && m_states.GetStateName() != "Eat" )
             {
                 ActionPoint closestFood = FindClosestFood(); 
                 if ( closestFood != null )

@@ -38,10 +38,10 @@ public class Mouse : MonoBehaviour {
 					float deltaY = player.transform.position.y - goal.y;
 
 					float deltaFloor;
-					if (goal.y > 58) {
-						deltaFloor = player.transform.position.y - 58;
+					if (goal.y > FLOOR_TOP) {
+						deltaFloor = player.transform.position.y - FLOOR_TOP;
 					} else {
-						deltaFloor = player.transform.position.y - -65;
+						deltaFloor = player.transform.position.y - FLOOR_BOTTOM;
 					}
 
 					// Atan2 takes x first, so tan(angle) is deltaX/deltaY. Boy (0,0), click
