@@ -123,7 +123,7 @@ public class AnimStateMachine : MonoBehaviour
                 performStateChange |= !m_animComponent.IsPlaying( null );
             // A timed transition needs a positive int value or a max; a zero range without a max
             // never fires.
-            performStateChange |= ((int)state.m_transitionOnTime > 0 || state.m_transitionOnTime.m_hasMax) && m_stateTime > (float)state.m_transitionOnTime;
+            performStateChange |= ((int)state.m_transitionOnTime > 0 || state.m_transitionOnTime.m_hasMax) && m_stateTime > state.m_transitionOnTime;
             // With no next state the current state is kept even when the condition holds.
             if ( performStateChange && state.m_nextState != string.Empty )
             {

@@ -472,8 +472,7 @@ public class Boy : MonoBehaviour
 
     private ActionPoint FindClosestFood()
     {
-        ActionPoint ap = FindClosestActionPoint( new eObjectType[] { eObjectType.FoodHealthy, eObjectType.FoodUnhealthy, eObjectType.DirtyStuff } );
-        return ap;
+        return FindClosestActionPoint( new eObjectType[] { eObjectType.FoodHealthy, eObjectType.FoodUnhealthy, eObjectType.DirtyStuff } );
     }
 
     private ActionPoint FindClosestBed()
@@ -496,8 +495,7 @@ public class Boy : MonoBehaviour
 
     private ActionPoint FindClosestToy()
     {
-        ActionPoint ap = FindClosestActionPoint( new eObjectType[] { eObjectType.DirtyStuff, eObjectType.Toy } );
-        return ap;
+        return FindClosestActionPoint( new eObjectType[] { eObjectType.DirtyStuff, eObjectType.Toy } );
     }
 
     /// <summary>

@@ -49,9 +49,9 @@ public class Effect : MonoBehaviour
 		m_spriteComponent = GetComponent<exSprite>();
 
 		// Translate position if necessary
-		if ( ((float)m_offsetX != 0.0f) || ((float)m_offsetY != 0.0f) )
+		if ( (m_offsetX != 0.0f) || (m_offsetY != 0.0f) )
 		{
-			transform.Translate( new Vector3( (float)m_offsetX, (float)m_offsetY ) );
+			transform.Translate( new Vector3( m_offsetX, m_offsetY ) );
 		}
 
 		// Also spawn?
@@ -68,7 +68,7 @@ public class Effect : MonoBehaviour
 		// Random animation?
 		if ( m_randomAnimation )
 		{
-			m_animComponent.Play( m_animComponent.animations[Random.Range( 0, m_animComponent.animations.Count )].name, (int)(float)m_startFrame );
+			m_animComponent.Play( m_animComponent.animations[Random.Range( 0, m_animComponent.animations.Count )].name, (int)m_startFrame );
 		}
 	}
 	
@@ -83,7 +83,7 @@ public class Effect : MonoBehaviour
 
 		// Destroy after time?
 		m_timeSinceSpawn += Time.deltaTime;
-		if ( ((float)m_destroyAfterTime > 0.0f) && (m_timeSinceSpawn >= (float)m_destroyAfterTime) )
+		if ( (m_destroyAfterTime > 0.0f) && (m_timeSinceSpawn >= m_destroyAfterTime) )
 		{
 			destroy = true;
 		}
@@ -149,7 +149,7 @@ public class Effect : MonoBehaviour
 			rotZ += 360.0f;
 		
 		// Set initial orientation
-		m_originalRotation.eulerAngles = new Vector3( 0.0f, 0.0f, rotZ + (float)m_startAngle + (((m_canFlip) && (scale.x < 0.0f)) ? 180.0f :  0.0f) );
+		m_originalRotation.eulerAngles = new Vector3( 0.0f, 0.0f, rotZ + m_startAngle + (((m_canFlip) && (scale.x < 0.0f)) ? 180.0f :  0.0f) );
 
 		// Determine what we want to do
 		exSpriteAnimClip animSelect = null;
@@ -271,7 +271,7 @@ public class Effect : MonoBehaviour
 
 		// Play correct animation
 		if ( (animSelect != null) && (!m_randomAnimation) )
-			m_animComponent.Play( animSelect.name, (int)(float)m_startFrame );
+			m_animComponent.Play( animSelect.name, (int)m_startFrame );
 
 		// Can we flip?
 		if ( !m_canFlip )
@@ -301,7 +301,7 @@ public class Effect : MonoBehaviour
 		}
 
 		// Rotate to nearest perpendicular
-		rotZ += (float)m_startAngle;
+		rotZ += m_startAngle;
 		transform.eulerAngles = new Vector3( 0.0f, 0.0f, rotZ );
 
 		// Apply scale

@@ -186,8 +186,7 @@ public class HUD : MonoBehaviour
 		// The integer Random.Range excludes its upper bound, so every index of the array can be
 		// picked and none falls outside it. Each pick is independent, so the same line can come up
 		// twice in a row.
-		int			  i 		 = Random.Range(0, phrases.Length);
-		return 			 phrases[i];
+		return phrases[Random.Range(0, phrases.Length)];
 	}
 	
 	string	GetLowHappinessString()
@@ -248,8 +247,7 @@ public class HUD : MonoBehaviour
 			"And they said video games couldn't be art!"			
 		};
 
-		int			  i 		 = Random.Range(0, phrases.Length);
-		return 			 phrases[i];
+		return phrases[Random.Range(0, phrases.Length)];
 	}
 	
 	string	GetHighHealthString()
@@ -306,8 +304,7 @@ public class HUD : MonoBehaviour
 			"Sorry about Fable 3"
 		};
 		
-		int			  i 		 = Random.Range(0, phrases.Length);
-		return 			 phrases[i];
+		return phrases[Random.Range(0, phrases.Length)];
 	}
 	
 	string	GetHighHappinessString()
@@ -364,7 +361,6 @@ public class HUD : MonoBehaviour
 			"And they said video games couldn't be art!"			
 		};
 
-		int			  i 		 = Random.Range(0, phrases.Length);
-		return 			 phrases[i];
+		return phrases[Random.Range(0, phrases.Length)];
 	}
 }

@@ -18,7 +18,6 @@ public class ParticleMotion : MonoBehaviour {
 	static readonly float MAX_RANGE_SQR = 160000;	//400 squared
 
 	void Start() {
-		Quaternion original = transform.rotation;
 		Effect effect = GetComponent<Effect>();
 		if(effect) {
 			// Mirrored objects with negative x scale head left.
@@ -49,7 +48,7 @@ public class ParticleMotion : MonoBehaviour {
 				bool bRandomise = false;
 
 				//are we abit away from where we last dropped?
-				float min = (float)m_trailDropDistance != 0 ? (float)m_trailDropDistance * (float)m_trailDropDistance : 0;
+				float min = m_trailDropDistance != 0 ? m_trailDropDistance * m_trailDropDistance : 0;
 				// A fast move can drop several particles in one frame, each one spacing further
 				// along the path.
 				while (((Vector2)transform.position - m_lastDropPos).sqrMagnitude > min) {
