@@ -9,9 +9,9 @@ public class AudioCueSource : MonoBehaviour
     /// <summary>
     /// Unlike the other overloads, this plays without passing transform.
     /// </summary>
-    public void AnimSound( Object cueName )
+    public void AnimSound( Object cueObject )
     {
-        var go = cueName as GameObject;
+        var go = cueObject as GameObject;
         if ( go )
         {
             var cue = go.GetComponent<AudioCue>();

@@ -388,7 +388,7 @@ public class Boy : MonoBehaviour
         {
             m_itemSpawnTimer = m_itemSpawnTime.GetRandom();
 
-            GameObject foodPrefab = null;
+            GameObject itemPrefab = null;
             eObjectType spawnType = eObjectType.DirtyStuff;
             Vector3 spawnPos = Vector3.zero;
 
@@ -398,22 +398,22 @@ public class Boy : MonoBehaviour
             int roll = Random.Range( 0, 4 );
             if ( roll == 0 && m_foodsHealthy.Count > 0 )
             {
-                foodPrefab = m_foodsHealthy[Random.Range( 0, m_foodsHealthy.Count )];
+                itemPrefab = m_foodsHealthy[Random.Range( 0, m_foodsHealthy.Count )];
                 spawnType = eObjectType.FoodHealthy;
             }
             else if ( roll == 1 && m_foodsUnhealthy.Count > 0 )
             {
-                foodPrefab = m_foodsUnhealthy[Random.Range( 0, m_foodsUnhealthy.Count )];
+                itemPrefab = m_foodsUnhealthy[Random.Range( 0, m_foodsUnhealthy.Count )];
                 spawnType = eObjectType.FoodUnhealthy;
             }
             else if ( roll == 2 && m_dirtyStuff.Count > 0 )
             {
-                foodPrefab = m_dirtyStuff[Random.Range( 0, m_dirtyStuff.Count )];
+                itemPrefab = m_dirtyStuff[Random.Range( 0, m_dirtyStuff.Count )];
                 spawnType = eObjectType.DirtyStuff;
             }
             else if ( roll == 3 && m_toys.Count > 0 )
             {
-                foodPrefab = m_toys[Random.Range( 0, m_toys.Count )];
+                itemPrefab = m_toys[Random.Range( 0, m_toys.Count )];
                 spawnType = eObjectType.Toy;
             }
 
@@ -446,11 +446,11 @@ public class Boy : MonoBehaviour
 
             }
 
-            if ( foodPrefab != null )
+            if ( itemPrefab != null )
             {
                 if ( bFound )
                 {
-                    GameObject dropped = Instantiate( foodPrefab, spawnPos, Quaternion.identity ) as GameObject;
+                    GameObject dropped = Instantiate( itemPrefab, spawnPos, Quaternion.identity ) as GameObject;
                     if ( dropped != null )
                     {
                         ActionPoint actionPoint = new ActionPoint();

@@ -82,10 +82,10 @@ public class CameraMain : MonoBehaviour
 	public bool GetOnScreen( Vector2 pos, float radius )
 	{
 		// Get position of camera bounds in world space
-		Vector2 TL = camera.ViewportToWorldPoint( Vector3.zero );
-		Vector2 BR = camera.ViewportToWorldPoint( Vector3.one );
+		Vector2 BL = camera.ViewportToWorldPoint( Vector3.zero );
+		Vector2 TR = camera.ViewportToWorldPoint( Vector3.one );
 
-		return ( (pos.x > TL.x - radius) && (pos.y > TL.y - radius) && (pos.x < BR.x + radius) && (pos.y < BR.y + radius) );
+		return ( (pos.x > BL.x - radius) && (pos.y > BL.y - radius) && (pos.x < TR.x + radius) && (pos.y < TR.y + radius) );
 	}
 
 	/// <summary>

@@ -50,11 +50,11 @@ public class TimedTokenList
 	{
 		// Copy the keys first, because the loop removes or rewrites entries and a live key
 		// enumeration would throw.
-		List<string>	removelist = new List<string>( m_list.Keys );
+		List<string>	keys = new List<string>( m_list.Keys );
 		
-		foreach(var e in removelist)
+		foreach(var key in keys)
 		{
-			float	time = m_list[ e ];
+			float	time = m_list[ key ];
 			
 			// Time 0 or below marks a permanent token, which never counts down and stays until
 			// Remove.
@@ -65,11 +65,11 @@ public class TimedTokenList
 				time -= Time.smoothDeltaTime;
 				if(time <= 0.0f)
 				{
-					m_list.Remove( e );
+					m_list.Remove( key );
 				}
 				else
 				{
-					m_list[e] = time;
+					m_list[key] = time;
 				}
 			}
 		}
